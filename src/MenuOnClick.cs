@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class MenuOnClick : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+
+    /// <summary>
+    /// Button callback; restart handling lives in GameManager.RestartFromMenu.
+    /// </summary>
+    public void MenuScene()
+    {
+        GameManager.Instance.RestartFromMenu();
+    }
+}

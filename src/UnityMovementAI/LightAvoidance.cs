@@ -1,0 +1,65 @@
+using UnityEngine;
+
+namespace UnityMovementAI
+{
+    public class LightAvoidance : MonoBehaviour
+    {
+        private SteeringBasics steeringBasics;
+        private Flee flee;
+        private Wander1 wander;
+        // Use this for initialization
+        void Start()
+        {
+            steeringBasics = GetComponent<SteeringBasics>();
+            flee = GetComponent<Flee>();
+
+            wander = GetComponent<Wander1>();
+        }
+
+        void FixedUpdate()
+        {
+            // Wander is the default, and any light within range can replace it with flee steering.
+            Vector3 accel = wander.GetSteering();
+            GameObject[] lights = GameObject.FindGameObjectsWithTag("DangerousLight");
+            GameObject[] lights2 = GameObject.FindGameObjectsWithTag("PreLight");
+            GameObject[] lights3 = GameObject.FindGameObjectsWithTag("PlayerLight");
+
+            // Only steering weaker than the panic distance lets a light take over.
+            var distance = flee.panicDist;
+
+            foreach (GameObject target in lights)
+            {
+                // Every tagged light needs a parent, whose position is used.
+                Vector3 vec = target.transform.parent.position;
+                IsClosest(vec, ref accel, ref distance);
+            }
+            foreach (GameObject target in lights2)
+            {
+                Vector3 vec = target.transform.parent.position;
+                IsClosest(vec, ref accel, ref distance);
+            }
+            foreach (GameObject target in lights3)
+            {
+                Vector3 vec = target.transform.parent.position;
+                IsClosest(vec, ref accel, ref distance);
+            }
+            steeringBasics.Steer(accel);
+            steeringBasics.LookWhereYoureGoing();
+        }
+
+        void IsClosest(Vector3 lightPosition, ref Vector3 accel, ref float distance)
+        {
+            // Flattened to this object's z so fleeing stays in the movement plane.
+            lightPosition.z = gameObject.transform.position.z;
+            float steeringMag = accel.magnitude;
+            if (steeringMag < distance)
+            {
+                accel = flee.GetSteering(lightPosition);
+                // The threshold drops to the replaced steering's magnitude, so later lights only
+                // take over while it keeps shrinking.
+                distance = steeringMag;
+            }
+        }
+    }
+
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class markerLight : MonoBehaviour
+{
+    [SerializeField]
+    private GameObject mLight;
+    // Update is called once per frame
+    void Update()
+    {
+        // Copies the light's full position, including z, every frame.
+        Vector3 temp = mLight.transform.position;
+        transform.position = temp;
+    }
+}
