@@ -128,7 +128,7 @@ public class CharacterController : MonoBehaviour
     /// </summary>
     void OnStartGame()
     {
-        if (GameManager.Instance.GameState == GameState.Intro)
+        if (GameManager.Instance.GameState == GameState.Lobby)
         {
             GameManager.Instance.StartGame();
         }
@@ -138,7 +138,7 @@ public class CharacterController : MonoBehaviour
     {
         // OnMove fires only when input changes, so in other states the body is stopped on the next
         // input event.
-        if (GameManager.Instance.GameState != GameState.Game && GameManager.Instance.GameState != GameState.Intro)
+        if (GameManager.Instance.GameState != GameState.Game && GameManager.Instance.GameState != GameState.Lobby)
         {
             mRigidbody.velocity = Vector3.zero;
             return;

@@ -213,7 +213,7 @@ public class LightMovement : MonoBehaviour
     /// </summary>
     void LightMove()
     {
-        if (GameManager.Instance.GameState != GameState.Game && GameManager.Instance.GameState != GameState.Intro)
+        if (GameManager.Instance.GameState != GameState.Game && GameManager.Instance.GameState != GameState.Lobby)
         {
             mBody.velocity = Vector3.zero;
             return;
@@ -229,7 +229,7 @@ public class LightMovement : MonoBehaviour
     /// </summary>
     void LightMoveFast()
     {
-        if (GameManager.Instance.GameState != GameState.Game && GameManager.Instance.GameState != GameState.Intro)
+        if (GameManager.Instance.GameState != GameState.Game && GameManager.Instance.GameState != GameState.Lobby)
         {
             mBody.velocity = Vector3.zero;
             return;

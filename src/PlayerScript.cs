@@ -54,7 +54,7 @@ public class PlayerScript : MonoBehaviour
         /**
          * Negative Score doesnt work well with the graphical representation
          */
-        if (health < 5 && GameManager.Instance.GameState == GameState.Intro)
+        if (health < 5 && GameManager.Instance.GameState == GameState.Lobby)
         {
             health = 10;
         }
