@@ -14,10 +14,12 @@ public class MenuOnClick : MonoBehaviour
     }
 
     /// <summary>
-    /// Button callback; restart handling lives in GameManager.RestartFromMenu.
+    /// Button callback; like Return in the pause menu, it resumes first so the pause menu is hidden,
+    /// and restart handling lives in GameManager.RestartFromMenu.
     /// </summary>
     public void MenuScene()
     {
+        GameManager.Instance.ResumeGame();
         GameManager.Instance.RestartFromMenu();
     }
 }
