@@ -42,8 +42,8 @@ public class EventManager : MonoBehaviour
         if (timer > 20f)
         {
             timer = 0;
-            // Always index 1, so only event2 is ever spawned.
-            int randomValue = 1;
+            // Any event of the list, picked at random.
+            int randomValue = Random.Range(0, mEventList.Count);
             GameObject newEvent = Instantiate(mEventList[randomValue]);
         }
     }

@@ -315,6 +315,19 @@ public class JobTests : IDisposable
     }
 
     [Fact]
+    public void LightEvents_BothKindsAppearOverManySpawns()
+    {
+        Run("key Return");
+        var kinds = new HashSet<string>();
+        for (int second = 0; second < 400 && kinds.Count < 2; second++)
+        {
+            Run("wait 1");
+            kinds.UnionWith(GameObject.FindGameObjectsWithTag("LightPause").Select(e => e.name));
+        }
+        Assert.Equal(new[] { "Event1(Clone)", "Event2(Clone)" }, kinds.OrderBy(k => k));
+    }
+
+    [Fact]
     public void Followers_KeepTheirOffsetFromAMovingTarget()
     {
         Run("join");
