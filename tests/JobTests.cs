@@ -336,7 +336,7 @@ public class JobTests : IDisposable
         Assert.Equal(Body(1).position + new Vector3(0, 0.8f, 0), HealthBar(1).transform.position);
         Transform blur = Rig(1).GetChild(2);
         Assert.True(blur.position.y > 1);
-        Assert.Equal(Marker(1).position.y, blur.position.y, 4);
+        Assert.Equal(Marker(1).position + new Vector3(0, 0, 0.011f), blur.position);
     }
 
     [Fact]
