@@ -277,9 +277,12 @@ public class JobTests : IDisposable
         Assert.Equal(3, npcs.Count(n => n.transform.position.x < 0 && n.transform.position.y > 0));
         Assert.Equal(3, npcs.Count(n => n.transform.position.x > 0 && n.transform.position.y < 0));
 
-        GameObject npc = npcs[0];
+        GameObject npc = npcs.OrderBy(n => n.transform.position.magnitude).First();
+        GameObject wanderer = npcs.OrderBy(n => n.transform.position.magnitude).Last();
+        Vector3 start = wanderer.transform.position;
         npc.transform.position = new Vector3(1, 0, 0);
         Run("wait 0.2");
+        Assert.NotEqual(start, wanderer.transform.position);
         Assert.True(npc.transform.position.x > 1);
         Assert.True(npc.transform.GetChild(0).GetComponent<Animator>().GetFloat("LeftRight") > 0);
         Run("wait 1");

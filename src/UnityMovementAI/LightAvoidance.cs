@@ -24,7 +24,7 @@ namespace UnityMovementAI
             GameObject[] lights2 = GameObject.FindGameObjectsWithTag("PreLight");
             GameObject[] lights3 = GameObject.FindGameObjectsWithTag("PlayerLight");
 
-            // Only steering weaker than the panic distance lets a light take over.
+            // Only a light closer than the panic distance takes over.
             var distance = flee.panicDist;
 
             foreach (GameObject target in lights)
@@ -51,13 +51,13 @@ namespace UnityMovementAI
         {
             // Flattened to this object's z so fleeing stays in the movement plane.
             lightPosition.z = gameObject.transform.position.z;
-            float steeringMag = accel.magnitude;
-            if (steeringMag < distance)
+            float lightDistance = (lightPosition - gameObject.transform.position).magnitude;
+            if (lightDistance < distance)
             {
                 accel = flee.GetSteering(lightPosition);
-                // The threshold drops to the replaced steering's magnitude, so later lights only
-                // take over while it keeps shrinking.
-                distance = steeringMag;
+                // The threshold drops to this light's distance, so only a closer light takes over
+                // after it.
+                distance = lightDistance;
             }
         }
     }
