@@ -1,5 +1,6 @@
 // The scenes of the build order and the prefabs, built in code as the editor's scenes would hold them
 // (shared/SCENES.md). Art and sound are blank placeholders: a named clip, material or animator controller.
+// The stand-in has no walls: ChangePlayerLightCollider keeps bodies and NPCs inside the arena as well.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -122,6 +123,7 @@ public static class Scenes
 
         body.AddComponent<Rigidbody>();
         body.AddComponent<SphereCollider>().radius = 0.4f;
+        body.AddComponent<ChangePlayerLightCollider>();
         body.AddComponent<CharacterController>()
             .Set("healthBar", healthBar)
             .Set("mAnimatorUnseen", new RuntimeAnimatorController { name = "Unseen" })
@@ -150,6 +152,7 @@ public static class Scenes
         npc.AddComponent<Flee>();
         npc.AddComponent<SteeringBasics>();
         npc.AddComponent<LightAvoidance>();
+        npc.AddComponent<ChangePlayerLightCollider>();
         GameObject sprite = Make("Sprite", npc);
         sprite.AddComponent<SpriteRenderer>();
         sprite.AddComponent<NPCAnimationScript>().Set("myAnimator", sprite.AddComponent<Animator>());
