@@ -184,7 +184,7 @@ public static class Host
             }
         }
         GameObject marker = GameObject.FindWithTag("Marker");
-        Console.WriteLine($"markers {(marker && marker.GetComponent<SpriteRenderer>().enabled ? "shown" : "hidden")}, "
+        Console.WriteLine($"markers {(!marker ? "none" : marker.GetComponent<SpriteRenderer>().enabled ? "shown" : "hidden")}, "
             + $"pause menu {(GameObject.FindWithTag("PauseMenuButton") ? "shown" : "hidden")}");
     }
 }
