@@ -3,8 +3,8 @@
 // timeScale > 0, Update, LateUpdate, due Invokes, then the deferred destroys. The physics step moves each
 // Rigidbody by its velocity and sends OnTriggerEnter, OnTriggerStay and OnTriggerExit to both sides of
 // two colliders, one of them with a Rigidbody, whose distance in the x-y plane is below the sum of their
-// radii. Messages reach active
-// objects only, and an exception in one is printed, as Unity's console shows it, and the frame goes on.
+// radii. Messages reach active objects only, and an exception in one is printed, as Unity's console
+// shows it, and the frame goes on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +15,7 @@ namespace UnityEngine
     public static class Engine
     {
         internal static readonly List<GameObject> roots = new List<GameObject>();
-        internal static readonly List<Object> destroyQueue = new List<Object>();
+        internal static readonly List<GameObject> destroyQueue = new List<GameObject>();
         internal static readonly List<(MonoBehaviour target, string method, float due)> invokes = new List<(MonoBehaviour, string, float)>();
         internal static int sceneIndex = -1;
         internal static int pendingScene = -1;
@@ -54,9 +54,14 @@ namespace UnityEngine
             }
             while (destroyQueue.Count > 0)
             {
-                Object obj = destroyQueue[0];
+                GameObject go = destroyQueue[0];
                 destroyQueue.RemoveAt(0);
-                DestroyNow(obj);
+                if (!go.destroyed)
+                {
+                    go.transform.parent = null;
+                    roots.Remove(go);
+                    DestroyTree(go);
+                }
             }
             Input.keysDown.Clear();
         }
@@ -204,25 +209,6 @@ namespace UnityEngine
                 {
                     self.gameObject.components.ToList().ForEach(c => Send(c, message, other));
                 }
-            }
-        }
-
-        private static void DestroyNow(Object obj)
-        {
-            if (obj.destroyed)
-            {
-                return;
-            }
-            if (obj is GameObject go)
-            {
-                go.transform.parent = null;
-                roots.Remove(go);
-                DestroyTree(go);
-            }
-            else if (obj is Component component)
-            {
-                component.gameObject.components.Remove(component);
-                DestroyComponent(component);
             }
         }
 

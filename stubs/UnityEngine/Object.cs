@@ -86,9 +86,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Takes a GameObject's whole tree, or one component, at the end of the frame.
+        /// Takes the object's whole tree at the end of the frame.
         /// </summary>
-        public static void Destroy(Object obj)
+        public static void Destroy(GameObject obj)
         {
             if (obj)
             {
