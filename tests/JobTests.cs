@@ -272,10 +272,9 @@ public class JobTests : IDisposable
     [Fact]
     public void Npcs_SpawnInThePlayersQuarters_FleeTheLightAndDieInIt()
     {
-        Run("join", "join", "key Return");
+        Run("join", "key Return");
         GameObject[] npcs = GameObject.FindGameObjectsWithTag("NPC");
         Assert.Equal(3, npcs.Count(n => n.transform.position.x < 0 && n.transform.position.y > 0));
-        Assert.Equal(3, npcs.Count(n => n.transform.position.x > 0 && n.transform.position.y < 0));
 
         GameObject npc = npcs.OrderBy(n => n.transform.position.magnitude).First();
         GameObject wanderer = npcs.OrderBy(n => n.transform.position.magnitude).Last();
@@ -285,10 +284,13 @@ public class JobTests : IDisposable
         Assert.NotEqual(start, wanderer.transform.position);
         Assert.True(npc.transform.position.x > 1);
         Assert.True(npc.transform.GetChild(0).GetComponent<Animator>().GetFloat("LeftRight") > 0);
-        Run("wait 1");
+        Run("wait 0.5");
+        Assert.True(npc);
+        Run("wait 0.1");
         Assert.False(npc);
         Assert.Equal(1, Played("npcDeath"));
-        Assert.Equal(6, Count("NPC"));
+        Run("wait 0.02");
+        Assert.Equal(3, Count("NPC"));
     }
 
     [Fact]
