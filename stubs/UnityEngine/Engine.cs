@@ -78,11 +78,6 @@ namespace UnityEngine
                 : Enumerable.Empty<GameObject>();
         }
 
-        private static List<T> Active<T>()
-        {
-            return ActiveObjects().SelectMany(go => go.components.OfType<T>()).ToList();
-        }
-
         /// <summary>
         /// Puts a root into the scene and wakes its active objects.
         /// </summary>
@@ -119,7 +114,7 @@ namespace UnityEngine
 
         private static void StartNewScripts()
         {
-            foreach (Component component in Active<Component>().Where(c => c.awoken && !c.started))
+            foreach (Component component in Object.FindObjectsOfType<Component>().Where(c => c.awoken && !c.started))
             {
                 component.started = true;
                 Send(component, "Start", null);
@@ -128,7 +123,7 @@ namespace UnityEngine
 
         private static void SendAll(string message)
         {
-            foreach (Component component in Active<MonoBehaviour>().Where(c => c.started))
+            foreach (Component component in Object.FindObjectsOfType<MonoBehaviour>().Where(c => c.started))
             {
                 if (component && component.gameObject.activeInHierarchy)
                 {
@@ -164,15 +159,15 @@ namespace UnityEngine
 
         private static void PhysicsStep()
         {
-            foreach (Rigidbody body in Active<Rigidbody>())
+            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
             {
                 body.transform.position += body.velocity * Time.fixedDeltaTime;
             }
-            List<SphereCollider> colliders = Active<SphereCollider>();
+            SphereCollider[] colliders = Object.FindObjectsOfType<SphereCollider>();
             var now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < colliders.Count; i++)
+            for (int i = 0; i < colliders.Length; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                for (int j = i + 1; j < colliders.Length; j++)
                 {
                     SphereCollider a = colliders[i];
                     SphereCollider b = colliders[j];
