@@ -102,8 +102,8 @@ public class CharacterController : MonoBehaviour
         myAnimator.runtimeAnimatorController = mAnimatorSeen;
         GameManager.Instance.PlaySound(Sounds.JoinSound);
         mRigidbody = GetComponent<Rigidbody>();
-        // Gamepad.current is the pad most recently used or connected when Start runs.
-        myPad = Gamepad.current;
+        // The pad paired with this player; a player on the keyboard has none.
+        myPad = GetComponentInParent<PlayerInput>().GetDevice<Gamepad>();
     }
 
     void FixedUpdate()
@@ -178,7 +178,7 @@ public class CharacterController : MonoBehaviour
                 // OnTriggerExit clears it.
                 if (timeInLight > 0.75f && !buzzStarted)
                 {
-                    myPad.SetMotorSpeeds(0.25f, 0.5f);
+                    myPad?.SetMotorSpeeds(0.25f, 0.5f);
                     GameManager.Instance.PlayBuzz();
                     buzzStarted = true;
                     // Dangerous lights buzz, but only player lights spawn a blackout item.
@@ -198,7 +198,7 @@ public class CharacterController : MonoBehaviour
             if (other.transform.parent != transform.parent)
             {
                 healthBar.SetActive(false);
-                myPad.SetMotorSpeeds(0,0);
+                myPad?.SetMotorSpeeds(0,0);
                 GameManager.Instance.StopBuzz();
                 timeInLight = 0;
                 // Outside the Game state the character stays visible after leaving a light.
@@ -214,6 +214,8 @@ public class CharacterController : MonoBehaviour
 
     private void OnDestroy()
     {
+        // OnTriggerExit does not run for a destroyed body, so its rumble is stopped here.
+        myPad?.SetMotorSpeeds(0, 0);
         // Skipped after a restart from the menu, so tearing the scene down neither counts deaths
         // nor stops the buzz here.
         if(!GameManager.Instance.HasRestartedFromMenu())

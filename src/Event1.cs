@@ -45,7 +45,8 @@ public class Event1 : MonoBehaviour
             }
         }
 
-        if (hasStarted)
+        // Once the path is empty the event is only waiting for its deferred destroy.
+        if (hasStarted && path.Count > 0)
         {
             // 0.02 units per fixed step, independent of the timestep.
             transform.position = Vector3.MoveTowards(transform.position, path[0], 0.02f);

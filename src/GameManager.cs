@@ -240,10 +240,11 @@ public class GameManager : MonoBehaviour
     public void ShowMarkers()
     {
         MarkerManager.Instance.SetVisibilityForAll(true);
-        // Restores the last in-game level, which is 0 if no game has started.
+        // Restores the last in-game level, which is 0 if no game has started; the lobby and the end
+        // screen are fully lit.
         _globalLight.intensity = _ambientIntensity;
         GetComponent<AudioSource>().PlayOneShot(_blackin);
-        if (GameState == GameState.Lobby)
+        if (GameState == GameState.Lobby || GameState == GameState.End)
         {
             _globalLight.intensity = 1f;
             var players = GameObject.FindGameObjectsWithTag("Player");
@@ -361,8 +362,9 @@ public class GameManager : MonoBehaviour
         
         for (var i = 0; i < players.Length; i++)
         {
-            // Unlike the end of a round, only the tagged object is destroyed here, not its parent.
-            Destroy(players[i]); //destroy de spelers
+            // As at the end of a round, the tagged player's parent is destroyed to remove the whole
+            // player with its input.
+            Destroy(players[i].transform.parent.gameObject); //destroy de spelers
         }
         
         for (var i = 0; i < points.Length; i++)

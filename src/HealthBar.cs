@@ -20,7 +20,7 @@ public class HealthBar : MonoBehaviour
         Slider.maxValue = maxHealth;
         Slider.value = maxHealth;
         
-        Gradient.Evaluate(1f);
+        Fill.color = Gradient.Evaluate(1f);
     }
 
 }

@@ -39,6 +39,9 @@ public class NPCScript : MonoBehaviour
             {
                 Destroy(gameObject);
                 GameManager.Instance.PlaySound(Sounds.NpcDeath);
+                // Destroy waits for the end of the frame, so another light or step before it must
+                // not kill this NPC again.
+                timeInLight = 0f;
             }
         }
     }

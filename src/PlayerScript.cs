@@ -81,10 +81,10 @@ public class PlayerScript : MonoBehaviour
         // At most one hit lands per invulnerability window, 0.5 s by default.
         if (invulnerabilitytimeLeft < 0)
         {
-            // Set before subtracting, so the slider shows the percentage before this hit, for
+            health -= i;
+            // Set after subtracting, so the slider shows the percentage after this hit, for
             // example 8 of 10 gives 80.
             lifebarSlider.value = ((float)health / (float)maxHealth) * 100;
-            health -= i;
             timesinceDamage = 0;
             invulnerabilitytimeLeft = invulnerabilityDurationInSec;
         }

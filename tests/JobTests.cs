@@ -170,7 +170,9 @@ public class JobTests : IDisposable
     [Fact]
     public void Reveal_AfterThreeQuartersOfASecondInAForeignLight_UntilTheBodyLeavesIt()
     {
-        Run("join", "join", "key Return");
+        Run("join", "join");
+        PlayerInputManager.instance.JoinPlayer(null);
+        Run("key Return");
         Marker(1).position = Body(2).position;
         Run("wait 0.5");
         Assert.Equal("Unseen", Animator(2).runtimeAnimatorController.name);
@@ -186,6 +188,12 @@ public class JobTests : IDisposable
         Assert.Equal("Unseen", Animator(2).runtimeAnimatorController.name);
         Assert.False(HealthBar(2).activeSelf);
         Assert.Equal((0f, 0f), Rumble(2));
+
+        // Player 3 is on the keyboard: no pad rumbles, not even the last one joined.
+        Marker(1).position = Body(3).position;
+        Run("wait 1");
+        Assert.Equal("Blue", Animator(3).runtimeAnimatorController.name);
+        Assert.Equal((0f, 0f), Rumble(2));
     }
 
     [Fact]
@@ -195,7 +203,9 @@ public class JobTests : IDisposable
         Marker(1).position = Body(3).position;
         Run("wait 1");
         Assert.Equal(0.9f, Life(3), 3);
+        Gamepad pad = Rig(3).GetComponent<PlayerInput>().device;
         Run("wait 5");
+        Assert.Equal((0f, 0f), pad.motorSpeeds);
         Assert.Null(Player(3));
         Assert.Equal(2, Object.FindObjectOfType<PlayerManager>().GetPlayerCount());
         Assert.Equal(1, Played("death"));
@@ -250,7 +260,7 @@ public class JobTests : IDisposable
         Assert.Equal(GameState.Game, State);
         Run("key Escape", "key Return");
         Assert.Equal(GameState.Lobby, State);
-        Assert.Equal(0, Count("Player") + Count("LightPause"));
+        Assert.Equal(0, Count("Player") + Count("Marker") + Count("LightPause"));
         Assert.True(Quits("key Escape"));
     }
 

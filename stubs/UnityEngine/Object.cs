@@ -225,6 +225,15 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
+        /// <summary>
+        /// On this object or the nearest parent that has one.
+        /// </summary>
+        public T GetComponentInParent<T>()
+        {
+            T own = GetComponent<T>();
+            return own != null || transform.parent is null ? own : transform.parent.GetComponentInParent<T>();
+        }
+
         public bool CompareTag(string tag)
         {
             return gameObject.CompareTag(tag);

@@ -81,9 +81,14 @@ namespace UnityEngine.InputSystem
     public class PlayerInput : MonoBehaviour
     {
         /// <summary>
-        /// Stand-in: the pad paired with this player.
+        /// Stand-in: the pad paired with this player; null for a player on the keyboard.
         /// </summary>
         public Gamepad device;
+
+        public TDevice GetDevice<TDevice>() where TDevice : class
+        {
+            return device as TDevice;
+        }
     }
 
     public class PlayerInputManager : MonoBehaviour
@@ -109,7 +114,8 @@ namespace UnityEngine.InputSystem
         }
 
         /// <summary>
-        /// Stand-in for a new pad's join button: joins a player from the prefab while joining is on.
+        /// Stand-in for a new pad's join button, or the keyboard's with no pad: joins a player from the
+        /// prefab while joining is on.
         /// </summary>
         public PlayerInput JoinPlayer(Gamepad pairWithDevice)
         {
