@@ -51,9 +51,9 @@ public class EventManager : MonoBehaviour
     public void StopEvents()
     {
         // Events destroyed here are not removed from the list.
-        foreach (GameObject flash in mActiveEvents)
+        foreach (GameObject activeEvent in mActiveEvents)
         {
-            Destroy(flash);
+            Destroy(activeEvent);
         }
 
         hasStarted = false;

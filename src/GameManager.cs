@@ -166,10 +166,10 @@ public class GameManager : MonoBehaviour
         }
         
         var players = GameObject.FindGameObjectsWithTag("Player");
-        foreach (var playerLight in players)
+        foreach (var player in players)
         {
             // Player lights are switched off while paused so the frozen frame cannot kill NPCs.
-            playerLight.transform.GetChild(1).GetComponent<Light2D>().intensity = 0f; // zet de verlichting uit
+            player.transform.GetChild(1).GetComponent<Light2D>().intensity = 0f; // zet de verlichting uit
         }
 
         // Kept so ResumeGame re-enables exactly these; found objects are deactivated, so they will
@@ -193,9 +193,9 @@ public class GameManager : MonoBehaviour
         pauseCanvas.SetActive(false);
         _globalLight.intensity = 0.42f;
         var players = GameObject.FindGameObjectsWithTag("Player");
-        foreach (var playerLight in players)
+        foreach (var player in players)
         {
-            playerLight.transform.GetChild(1).GetComponent<Light2D>().intensity = 0.55f; // zet de verlichting aan
+            player.transform.GetChild(1).GetComponent<Light2D>().intensity = 0.55f; // zet de verlichting aan
         }
 
         // Assumes PauseGame ran before, as eventLight is only set there.
@@ -228,9 +228,9 @@ public class GameManager : MonoBehaviour
         if (GameState == GameState.Lobby)
         {
             var players = GameObject.FindGameObjectsWithTag("Player");
-            foreach (var playerLight in players)
+            foreach (var player in players)
             {
-                playerLight.transform.GetChild(1).GetComponent<Light2D>().intensity = 0.55f; // zet de verlichting aan
+                player.transform.GetChild(1).GetComponent<Light2D>().intensity = 0.55f; // zet de verlichting aan
             }
         }
         
@@ -248,9 +248,9 @@ public class GameManager : MonoBehaviour
         {
             _globalLight.intensity = 1f;
             var players = GameObject.FindGameObjectsWithTag("Player");
-            foreach (var playerLight in players)
+            foreach (var player in players)
             {
-                playerLight.transform.GetChild(1).GetComponent<Light2D>().intensity = 0f; // zet de verlichting uit
+                player.transform.GetChild(1).GetComponent<Light2D>().intensity = 0f; // zet de verlichting uit
             }
         }
 
@@ -281,7 +281,7 @@ public class GameManager : MonoBehaviour
             SetUpEndAnimations();
             
             var players = GameObject.FindGameObjectsWithTag("Player");//pak alle spelers
-            var points = GameObject.FindGameObjectsWithTag("NPC");
+            var npcs = GameObject.FindGameObjectsWithTag("NPC");
                         
             //remove players
             for (var i = 0; i < players.Length; i++)
@@ -292,9 +292,9 @@ public class GameManager : MonoBehaviour
             }
 
             //remove alle NPCs
-            for (var i = 0; i < points.Length; i++)
+            for (var i = 0; i < npcs.Length; i++)
             {
-                Destroy(points[i].gameObject);
+                Destroy(npcs[i].gameObject);
             }
             
             
@@ -327,15 +327,15 @@ public class GameManager : MonoBehaviour
         
         ranking.Clear();
         
-        foreach (var id in endscreenIdles)
+        foreach (var idle in endscreenIdles)
         {
-            Destroy(id);
+            Destroy(idle);
         }
         
         var blackoutitems = GameObject.FindGameObjectsWithTag("BlackOutItem");
-        foreach (var id in blackoutitems)
+        foreach (var item in blackoutitems)
         {
-            Destroy(id);
+            Destroy(item);
         }
 
         endscreenIdles.Clear();
@@ -358,7 +358,7 @@ public class GameManager : MonoBehaviour
     {
         hasRestartedFromMenuBool = true;
         var players = GameObject.FindGameObjectsWithTag("Player");
-        var points = GameObject.FindGameObjectsWithTag("NPC");
+        var npcs = GameObject.FindGameObjectsWithTag("NPC");
         
         for (var i = 0; i < players.Length; i++)
         {
@@ -367,15 +367,15 @@ public class GameManager : MonoBehaviour
             Destroy(players[i].transform.parent.gameObject); //destroy de spelers
         }
         
-        for (var i = 0; i < points.Length; i++)
+        for (var i = 0; i < npcs.Length; i++)
         {
-            Destroy(points[i]); //destroy alle NPCs
+            Destroy(npcs[i]); //destroy alle NPCs
         }
 
         var blackoutitems = GameObject.FindGameObjectsWithTag("BlackOutItem");
-        foreach (var id in blackoutitems)
+        foreach (var item in blackoutitems)
         {
-            Destroy(id);
+            Destroy(item);
         }
         
         AudioSource gameMusic = GameObject.Find("BackgroundMusicPlayer").GetComponent<AudioSource>();
@@ -447,16 +447,16 @@ public class GameManager : MonoBehaviour
         for (int i = ranking.Count-1; i >= 0; i--)
         {
             // Player 1 maps to red, 2 yellow, 3 blue, any other to green.
-            int thing = ranking[i];
-            if (thing == 1)
+            int playerNumber = ranking[i];
+            if (playerNumber == 1)
             {
                 red.transform.position = positions[counter];
             }
-            else if (thing == 2)
+            else if (playerNumber == 2)
             {
                 yellow.transform.position = positions[counter];
             }
-            else if (thing == 3)
+            else if (playerNumber == 3)
             {
                 blue.transform.position = positions[counter];
             }

@@ -20,14 +20,14 @@ public class NPCSpawner : MonoBehaviour
     {
         if (GameManager.Instance.GameState == GameState.Game)
         {
-            int doenpc = GameObject.FindGameObjectsWithTag("NPC").Length;
+            int npcCount = GameObject.FindGameObjectsWithTag("NPC").Length;
             int playerAmount = GameObject.FindGameObjectsWithTag("Player").Length;
             // With 2 players and the default of 3, the target is 6 NPCs.
-            if (doenpc < amountForEachPlayer * playerAmount)
+            if (npcCount < amountForEachPlayer * playerAmount)
             {
                 // An empty field is treated as the start of a round and refilled in one go, spread
                 // over the players' quarters.
-                if (doenpc == 0) //also spawn in NPC's on the beginning, dependent on amount of players
+                if (npcCount == 0) //also spawn in NPC's on the beginning, dependent on amount of players
                 {
                     for (int i = 0; i < playerAmount * amountForEachPlayer; i++)
                     {
@@ -38,12 +38,12 @@ public class NPCSpawner : MonoBehaviour
                 }
 
                 // Otherwise at most one NPC is added per frame, anywhere in the arena.
-                SpawnNewPlayerLight();
+                SpawnNewNPC();
             }
         }
     }
 
-    private void SpawnStart(int i, int players) //per player's room...
+    private void SpawnStart(int i, int playerAmount) //per player's room...
     {
         int xMin = 1;
         int xMax = 21;
@@ -51,7 +51,7 @@ public class NPCSpawner : MonoBehaviour
         int yMax = 11;
         // Index modulo player count picks a quarter; only 0..3 are handled, and any other value
         // keeps the full range.
-        switch (i % players)
+        switch (i % playerAmount)
         {
             case 0: // linksboven
                 xMax = 10;
@@ -78,7 +78,7 @@ public class NPCSpawner : MonoBehaviour
             Quaternion.Euler(0, 0, 0));
     }
 
-    private void SpawnNewPlayerLight()
+    private void SpawnNewNPC()
     {
         // x comes out as -11..10 and y as -6..5.
         Vector3 newPos = new Vector3(rand.Next(0, 22) - 11, rand.Next(0, 12) - 6, 0); 

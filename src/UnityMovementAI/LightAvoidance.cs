@@ -20,28 +20,28 @@ namespace UnityMovementAI
         {
             // Wander is the default, and any light within range can replace it with flee steering.
             Vector3 accel = wander.GetSteering();
-            GameObject[] lights = GameObject.FindGameObjectsWithTag("DangerousLight");
-            GameObject[] lights2 = GameObject.FindGameObjectsWithTag("PreLight");
-            GameObject[] lights3 = GameObject.FindGameObjectsWithTag("PlayerLight");
+            GameObject[] dangerousLights = GameObject.FindGameObjectsWithTag("DangerousLight");
+            GameObject[] preLights = GameObject.FindGameObjectsWithTag("PreLight");
+            GameObject[] playerLights = GameObject.FindGameObjectsWithTag("PlayerLight");
 
             // Only a light closer than the panic distance takes over.
             var distance = flee.panicDist;
 
-            foreach (GameObject target in lights)
+            foreach (GameObject target in dangerousLights)
             {
                 // Every tagged light needs a parent, whose position is used.
-                Vector3 vec = target.transform.parent.position;
-                IsClosest(vec, ref accel, ref distance);
+                Vector3 lightPosition = target.transform.parent.position;
+                IsClosest(lightPosition, ref accel, ref distance);
             }
-            foreach (GameObject target in lights2)
+            foreach (GameObject target in preLights)
             {
-                Vector3 vec = target.transform.parent.position;
-                IsClosest(vec, ref accel, ref distance);
+                Vector3 lightPosition = target.transform.parent.position;
+                IsClosest(lightPosition, ref accel, ref distance);
             }
-            foreach (GameObject target in lights3)
+            foreach (GameObject target in playerLights)
             {
-                Vector3 vec = target.transform.parent.position;
-                IsClosest(vec, ref accel, ref distance);
+                Vector3 lightPosition = target.transform.parent.position;
+                IsClosest(lightPosition, ref accel, ref distance);
             }
             steeringBasics.Steer(accel);
             steeringBasics.LookWhereYoureGoing();
