@@ -44,7 +44,7 @@ public class EventManager : MonoBehaviour
             timer = 0;
             // Any event of the list, picked at random.
             int randomValue = Random.Range(0, mEventList.Count);
-            GameObject newEvent = Instantiate(mEventList[randomValue]);
+            Instantiate(mEventList[randomValue]);
         }
     }
 

@@ -110,7 +110,6 @@ public class LightMovement : MonoBehaviour
     /// </summary>
     void FixedUpdate()
     {
-        var temp = mLight.transform.position;
         // mHeld is cleared only when the small-light timer runs out, so one press runs the whole
         // shrink, boost and regrow cycle.
         if (mHeld)

@@ -75,7 +75,7 @@ public class NPCSpawner : MonoBehaviour
         // range gives x -10..9 and y -5..4.
         Vector3 newPos = new Vector3(rand.Next(xMin, xMax) - 11, rand.Next(yMin, yMax) - 6, 0);
         Instantiate(preset, newPos,
-            Quaternion.Euler(0, 0, 0));
+            Quaternion.identity);
     }
 
     private void SpawnNewNPC()
@@ -84,6 +84,6 @@ public class NPCSpawner : MonoBehaviour
         Vector3 newPos = new Vector3(rand.Next(0, 22) - 11, rand.Next(0, 12) - 6, 0); 
 
         Instantiate(preset, newPos,
-            Quaternion.Euler(0, 0, 0));
+            Quaternion.identity);
     }
 }

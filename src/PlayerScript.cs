@@ -64,7 +64,7 @@ public class PlayerScript : MonoBehaviour
     void FixedUpdate()
     {
         // Shown as a ratio, for example 7 of 10 gives 0.7.
-        lifebar.GetComponent<Image>().fillAmount = (float)health / (float)maxHealth;
+        lifebar.GetComponent<Image>().fillAmount = (float)health / maxHealth;
 
         if (canBeDamaged)
         {
@@ -84,7 +84,7 @@ public class PlayerScript : MonoBehaviour
             health -= i;
             // Set after subtracting, so the slider shows the percentage after this hit, for
             // example 8 of 10 gives 80.
-            lifebarSlider.value = ((float)health / (float)maxHealth) * 100;
+            lifebarSlider.value = ((float)health / maxHealth) * 100;
             timesinceDamage = 0;
             invulnerabilitytimeLeft = invulnerabilityDurationInSec;
         }

@@ -8,7 +8,6 @@ public class markerLight : MonoBehaviour
     void Update()
     {
         // Copies the light's full position, including z, every frame.
-        Vector3 temp = mLight.transform.position;
-        transform.position = temp;
+        transform.position = mLight.transform.position;
     }
 }
