@@ -53,15 +53,15 @@ public class LightMovement : MonoBehaviour
         // uses.
         mPlayerNumber = FindObjectOfType<PlayerManager>().GetPlayerCount();
         Vector3 temp = mMarker.transform.position;
-        Color tempcolor = new Color(0, 0, 0, 0);
+        Color fillColor = new Color(0, 0, 0, 0);
         switch (mPlayerNumber)
         {
             case 1:
                 mLightColor = new Color(255.0f / 255.0f, 177.0f / 255.0f, 185.0f / 255.0f, 0.8f);
                 // Child 0 gets the 0.2-alpha fill, while child 1 and the blur get the 0.8-alpha
                 // colour.
-                tempcolor = new Color(255.0f / 255.0f, 177.0f / 255.0f, 185.0f / 255.0f, 0.2f);
-                mMarker.transform.GetChild(0).GetComponent<Image>().color = tempcolor;
+                fillColor = new Color(255.0f / 255.0f, 177.0f / 255.0f, 185.0f / 255.0f, 0.2f);
+                mMarker.transform.GetChild(0).GetComponent<Image>().color = fillColor;
                 mMarker.transform.GetChild(1).GetComponent<Image>().color = mLightColor;
                 mMarkerBlur.GetComponent<Image>().color = mLightColor;
                 temp = mMarker.transform.position;
@@ -71,8 +71,8 @@ public class LightMovement : MonoBehaviour
                 break;
             case 2:
                 mLightColor = new Color(236.0f / 255.0f, 251.0f / 255.0f, 166.0f / 255.0f, 0.8f);
-                tempcolor = new Color(236.0f / 255.0f, 251.0f / 255.0f, 166.0f / 255.0f, 0.2f);
-                mMarker.transform.GetChild(0).GetComponent<Image>().color = tempcolor;
+                fillColor = new Color(236.0f / 255.0f, 251.0f / 255.0f, 166.0f / 255.0f, 0.2f);
+                mMarker.transform.GetChild(0).GetComponent<Image>().color = fillColor;
                 mMarker.transform.GetChild(1).GetComponent<Image>().color = mLightColor;
                 mMarkerBlur.GetComponent<Image>().color = mLightColor;
                 temp = mMarker.transform.position;
@@ -80,8 +80,8 @@ public class LightMovement : MonoBehaviour
                 break;
             case 3:
                 mLightColor = new Color(181.0f / 255.0f, 166.0f / 255.0f, 251.0f / 255.0f, 0.8f);
-                tempcolor = new Color(181.0f / 255.0f, 166.0f / 255.0f, 251.0f / 255.0f, 0.2f);
-                mMarker.transform.GetChild(0).GetComponent<Image>().color = tempcolor;
+                fillColor = new Color(181.0f / 255.0f, 166.0f / 255.0f, 251.0f / 255.0f, 0.2f);
+                mMarker.transform.GetChild(0).GetComponent<Image>().color = fillColor;
                 mMarker.transform.GetChild(1).GetComponent<Image>().color = mLightColor;
                 mMarkerBlur.GetComponent<Image>().color = mLightColor;
                 temp = mMarker.transform.position;
@@ -89,8 +89,8 @@ public class LightMovement : MonoBehaviour
                 break;
             case 4:
                 mLightColor = new Color(155.0f / 255.0f, 235.0f / 255.0f, 208.0f / 255.0f, 0.8f);
-                tempcolor = new Color(155.0f / 255.0f, 235.0f / 255.0f, 208.0f / 255.0f, 0.2f);
-                mMarker.transform.GetChild(0).GetComponent<Image>().color = tempcolor;
+                fillColor = new Color(155.0f / 255.0f, 235.0f / 255.0f, 208.0f / 255.0f, 0.2f);
+                mMarker.transform.GetChild(0).GetComponent<Image>().color = fillColor;
                 mMarker.transform.GetChild(1).GetComponent<Image>().color = mLightColor;
                 mMarkerBlur.GetComponent<Image>().color = mLightColor;
                 temp = mMarker.transform.position;

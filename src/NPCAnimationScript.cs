@@ -14,10 +14,10 @@ public class NPCAnimationScript : MonoBehaviour
     // Update is called once per frame
     void FixedUpdate()
     {
-        Vector3 vector3 = mBody.velocity;
+        Vector3 velocity = mBody.velocity;
         // Switch is true when vertical speed dominates horizontal speed; squares avoid taking
         // absolute values.
-        if (vector3.x * vector3.x < vector3.y * vector3.y)
+        if (velocity.x * velocity.x < velocity.y * velocity.y)
         {
             myAnimator.SetBool("Switch", true);
         }
